@@ -227,7 +227,7 @@ namespace Agilent.TMFramework.InstrumentIO
                 // recreated by the CLR when we destroy some of the objects, e.g. the Session
                 if (rm != null)
                 {
-                    while (Marshal.ReleaseComObject(rm) > 0);
+                    while (Marshal.IsComObject(rm) && Marshal.ReleaseComObject(rm) > 0);
                 }
             }
 
@@ -305,7 +305,7 @@ namespace Agilent.TMFramework.InstrumentIO
                         m_iFormattedIO.IO = null;
 
                         // release reference to FormattedIO interface
-                        while (Marshal.ReleaseComObject(m_iFormattedIO) > 0);
+                        while (Marshal.IsComObject(m_iFormattedIO) && Marshal.ReleaseComObject(m_iFormattedIO) > 0);
                         // Nulled so that a later null test skips it if Dispose is entered again
                         // after an exception.
                         m_iFormattedIO = null;
@@ -321,7 +321,7 @@ namespace Agilent.TMFramework.InstrumentIO
 
                         // release reference to Message interface, which will automatically cause
                         // the Session to be closed if there are no other references to it
-                        while (Marshal.ReleaseComObject(m_iMessage) > 0);
+                        while (Marshal.IsComObject(m_iMessage) && Marshal.ReleaseComObject(m_iMessage) > 0);
                         // Nulled so the SRQ handler and UninstallServiceRequestHandler see no
                         // session.
                         m_iMessage = null;
