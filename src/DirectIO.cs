@@ -1439,9 +1439,7 @@ namespace Agilent.TMFramework.InstrumentIO
         /// </remarks>
         public void FlushWrite()
         {
-            // This overload does not check for disposal or convert errors; after Dispose the field
-            // is null and the call throws NullReferenceException.
-            m_iFormattedIO.FlushWrite(s_defaultFlushToEND);
+            FlushWrite(s_defaultFlushToEND);
         }
 
         /// <summary>
