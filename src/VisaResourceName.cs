@@ -451,10 +451,8 @@ namespace Agilent.TMFramework.InstrumentIO
         /// <remarks>This overloaded method is for getting the hashcode of the VisaResourceName objects</remarks>
         public override int GetHashCode()
         {
-            // The hash uses the raw string while Equals compares parsed fields, so two names that
-            // are equal, such as an alias and its expansion, can hash differently; hashed
-            // collections will not see them as equal.
-            return m_resourceName.GetHashCode();
+            // Only fields that Equals compares for every interface, so equal names hash alike.
+            return ((int)m_resourceType * 31 + (int)m_intfType) * 31 + m_intfNum;
         }
 
         /// <summary>
@@ -1291,6 +1289,14 @@ namespace Agilent.TMFramework.InstrumentIO
                 return fOk; //if it gets here parse did not find a problem with the address but it is not a valid format for this agent
             }
 
+            // A USB ID that begins with 0x or 0X is hexadecimal, any other decimal.
+            private static int ParseUsbId(string s)
+            {
+                if (s.StartsWith("0x") || s.StartsWith("0X"))
+                    return Int32.Parse(s.Substring(2), System.Globalization.NumberStyles.AllowHexSpecifier);
+                return Int32.Parse(s);
+            }
+
             // GetUsbManufacturerId
             private bool GetUsbManufacturerId(
                 string s,
@@ -1312,9 +1318,7 @@ namespace Agilent.TMFramework.InstrumentIO
 
                         try 
                         {
-                            // The manufacturer ID and model code use plain Int32.Parse, so
-                            // hexadecimal text such as "0x0957" fails here.
-                            manufacturerId = Int32.Parse(lhs);
+                            manufacturerId = ParseUsbId(lhs);
                             rhs = s.Substring(iDlem + 2);
                             iDlem = rhs.IndexOf("::");
 
@@ -1324,7 +1328,7 @@ namespace Agilent.TMFramework.InstrumentIO
 
                                 try
                                 {
-                                    modelCode = Int32.Parse(lhs);
+                                    modelCode = ParseUsbId(lhs);
                                     rhs = rhs.Substring(iDlem + 2);
 
                                     if (rhs.Length > 0)

@@ -34,9 +34,9 @@ namespace Agilent.TMFramework.InstrumentIO
         /// </remarks>
         public int Compare(object a, object b)
         {
-            // A null sorts before any name. When both are null this returns -1, not 0.
+            // A null sorts before any name; two nulls are equal.
             if (a == null)
-                return -1;
+                return (b == null) ? 0 : -1;
             if (b == null)
                 return 1;
 
@@ -70,10 +70,9 @@ namespace Agilent.TMFramework.InstrumentIO
             string[] t_Segment_a = VisaResourceName.SegmentNonAliasAddress(t_a);
             string[] t_Segment_b = VisaResourceName.SegmentNonAliasAddress(t_b);
 
-            // A name with no address segments sorts before any other name. When both are empty
-            // this returns -1, not 0.
+            // A name with no address segments sorts before any other name; two such names are equal.
             if (t_Segment_a.Length == 0)
-                return -1;
+                return (t_Segment_b.Length == 0) ? 0 : -1;
             if (t_Segment_b.Length == 0)
                 return 1;
 

@@ -89,12 +89,19 @@ namespace InstrumentIO.Tests
             name = new VisaResourceName("USB0::2391::6000::MY123::1::INSTR");
             Assert.True(name.UsbInterfaceNumberPresent);
             Assert.Equal(1, name.UsbInterfaceNumber);
+
+            name = new VisaResourceName("USB0::0x0957::0X1770::MY123::INSTR");
+            Assert.Equal(2391, name.UsbManufacturerID);
+            Assert.Equal(6000, name.UsbModelCode);
+            Assert.True(name == new VisaResourceName("USB0::2391::6000::MY123::INSTR"));
+            Assert.True(DirectIO.SupportsVisaResourceName("USB0::0x0957::0x1770::MY123::INSTR"));
         }
 
         [Fact]
         public void EqualityIsByTheParsedResource()
         {
             Assert.True(new VisaResourceName("GPIB::5") == new VisaResourceName("GPIB0::5::INSTR"));
+            Assert.Equal(new VisaResourceName("gpib::5").GetHashCode(), new VisaResourceName("GPIB0::5::INSTR").GetHashCode());
             Assert.True(new VisaResourceName("GPIB0::5::0::INSTR") != new VisaResourceName("GPIB0::5::INSTR"));
             Assert.False(new VisaResourceName("GPIB0::5::INSTR").Equals(new VisaResourceName("GPIB1::5::INSTR")));
             Assert.False(new VisaResourceName("TCPIP0::a::INSTR").Equals(new VisaResourceName("TCPIP0::b::INSTR")));
@@ -174,6 +181,8 @@ namespace InstrumentIO.Tests
             Array.Sort(names, VisaResourceNameComparer.Default);
             Assert.Equal(new string[] { "ASRL1::INSTR", "gpib0::2", "GPIB0::3::INSTR", "GPIB0::10::INSTR", "GPIB1::2::INSTR" }, names);
             Assert.Equal(0, VisaResourceNameComparer.Default.Compare("GPIB0::2::INSTR", "gpib0::2"));
+            Assert.Equal(0, VisaResourceNameComparer.Default.Compare(null, null));
+            Assert.Equal(0, VisaResourceNameComparer.Default.Compare("", ""));
 
             ArgumentException ex = Assert.Throws<ArgumentException>(delegate { VisaResourceNameComparer.Default.Compare("GPIB0::2", 2); });
             Assert.Equal("The argument 'b' must be a string.", ex.Message);
