@@ -82,13 +82,21 @@ namespace Ivi.Visa.Interop
         public int BaudRate
         {
             get { return m_baudRate; }
-            set { m_baudRate = value; }
+            set
+            {
+                Refuse(value <= 0);
+                m_baudRate = value;
+            }
         }
 
         public short DataBits
         {
             get { return m_dataBits; }
-            set { m_dataBits = value; }
+            set
+            {
+                Refuse(value < 5 || value > 8);
+                m_dataBits = value;
+            }
         }
 
         public LineState ClearToSendState
@@ -109,7 +117,11 @@ namespace Ivi.Visa.Interop
         public LineState DataTerminalReadyState
         {
             get { return Instrument.DataTerminalReady; }
-            set { Instrument.DataTerminalReady = value; }
+            set
+            {
+                Refuse(!IsAssertedOrUnasserted(value));
+                Instrument.DataTerminalReady = value;
+            }
         }
 
         public LineState RingIndicatorState
@@ -120,25 +132,46 @@ namespace Ivi.Visa.Interop
         public LineState RequestToSendState
         {
             get { return Instrument.RequestToSend; }
-            set { Instrument.RequestToSend = value; }
+            set
+            {
+                // RTS/CTS flow control owns the line.
+                Refuse(!IsAssertedOrUnasserted(value) || (m_flowControl & SerialFlowControl.ASRL_FLOW_RTS_CTS) != 0);
+                Instrument.RequestToSend = value;
+            }
         }
 
         public SerialEndConst EndIn
         {
             get { return m_endIn; }
-            set { m_endIn = value; }
+            set
+            {
+                // A break ends output only.
+                Refuse(value < SerialEndConst.ASRL_END_NONE || value > SerialEndConst.ASRL_END_TERMCHAR);
+                m_endIn = value;
+            }
         }
 
         public SerialEndConst EndOut
         {
             get { return m_endOut; }
-            set { m_endOut = value; }
+            set
+            {
+                Refuse(value < SerialEndConst.ASRL_END_NONE || value > SerialEndConst.ASRL_END_BREAK);
+                m_endOut = value;
+            }
         }
 
         public SerialFlowControl FlowControl
         {
             get { return m_flowControl; }
-            set { m_flowControl = value; }
+            set
+            {
+                // XON/XOFF alone or with one of the hardware handshakes, never both of those.
+                SerialFlowControl hardware = value & ~SerialFlowControl.ASRL_FLOW_XON_XOFF;
+                Refuse(hardware != SerialFlowControl.ASRL_FLOW_NONE && hardware != SerialFlowControl.ASRL_FLOW_RTS_CTS &&
+                    hardware != SerialFlowControl.ASRL_FLOW_DTR_DSR);
+                m_flowControl = value;
+            }
         }
 
         public SerialParity Parity
@@ -169,6 +202,20 @@ namespace Ivi.Visa.Interop
         {
             get { return m_xoffCharacter; }
             set { m_xoffCharacter = value; }
+        }
+
+        // A setting the port does not take is refused, and the old one kept.
+        private static void Refuse(bool refused)
+        {
+            if (refused)
+            {
+                throw VisaError.Create(VisaError.ErrorNonSupportedAttrState);
+            }
+        }
+
+        private static bool IsAssertedOrUnasserted(LineState state)
+        {
+            return state == LineState.ASRL_STATE_ASSERTED || state == LineState.ASRL_STATE_UNASSERTED;
         }
 
         public void SetBufferSize(BufferMask mask, int size)

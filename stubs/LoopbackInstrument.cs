@@ -240,6 +240,10 @@ namespace Ivi.Visa.Interop
 
         internal void ControlRen(RENControlConst mode)
         {
+            if (!Enum.IsDefined(typeof(RENControlConst), mode))
+            {
+                throw VisaError.Create(VisaError.ErrorInvalidMode);
+            }
             m_renMode = mode;
         }
 

@@ -12,7 +12,9 @@ namespace Ivi.Visa.Interop
         internal const int ErrorResourceNotFound = unchecked((int)0xBFFF0011);
         internal const int ErrorInvalidResourceName = unchecked((int)0xBFFF0012);
         internal const int ErrorTimeout = unchecked((int)0xBFFF0015);
+        internal const int ErrorNonSupportedAttrState = unchecked((int)0xBFFF001E);
         internal const int ErrorInvalidFormat = unchecked((int)0xBFFF003F);
+        internal const int ErrorInvalidMode = unchecked((int)0xBFFF0091);
         internal const int ErrorSessionNotLocked = unchecked((int)0xBFFF009C);
 
         private VisaError()

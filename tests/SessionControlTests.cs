@@ -187,12 +187,12 @@ namespace InstrumentIO.Tests
                 serial.BaudRate = 115200;
                 serial.Parity = VisaSerialParity.Even;
                 serial.StopBits = VisaSerialStopBits.Two;
-                serial.FlowControl = VisaSerialFlowControlModes.RtsCtsAndXonXoff;
+                serial.FlowControl = VisaSerialFlowControlModes.DtrDsrAndXonXoff;
                 serial.EndIn = VisaSerialEnd.LastBit;
                 Assert.Equal(115200, serial.BaudRate);
                 Assert.Equal(VisaSerialParity.Even, serial.Parity);
                 Assert.Equal(VisaSerialStopBits.Two, serial.StopBits);
-                Assert.Equal(VisaSerialFlowControlModes.RtsCtsAndXonXoff, serial.FlowControl);
+                Assert.Equal(VisaSerialFlowControlModes.DtrDsrAndXonXoff, serial.FlowControl);
                 Assert.Equal(VisaSerialEnd.LastBit, serial.EndIn);
 
                 // the loopback plug: RTS drives CTS, DTR drives DSR and DCD
@@ -214,6 +214,42 @@ namespace InstrumentIO.Tests
                 serial.Flush(VisaIoBuffers.In, true);
                 Assert.Equal(0, serial.BytesAvailable);
             }
+        }
+
+        [Fact]
+        public void SessionsRefuseSettingsTheyDoNotTakeAndKeepTheOldOnes()
+        {
+            using (DirectIO instrument = new DirectIO("ASRL4::INSTR"))
+            {
+                DirectIO.SerialInstr serial = instrument.Serial;
+                AssertRefused(VisaStatus.ErrorNonSupportedAttrState, delegate { serial.BaudRate = 0; });
+                AssertRefused(VisaStatus.ErrorNonSupportedAttrState, delegate { serial.DataBits = 9; });
+                AssertRefused(VisaStatus.ErrorNonSupportedAttrState, delegate { serial.DataTerminalReadyState = VisaLineState.Unknown; });
+                AssertRefused(VisaStatus.ErrorNonSupportedAttrState, delegate { serial.EndIn = VisaSerialEnd.Break; });
+                AssertRefused(VisaStatus.ErrorNonSupportedAttrState, delegate { serial.EndOut = (VisaSerialEnd)4; });
+                AssertRefused(VisaStatus.ErrorNonSupportedAttrState, delegate { serial.FlowControl = VisaSerialFlowControlModes.RtsCts | VisaSerialFlowControlModes.DtrDsr; });
+                serial.FlowControl = VisaSerialFlowControlModes.RtsCts;
+                AssertRefused(VisaStatus.ErrorNonSupportedAttrState, delegate { serial.RequestToSendState = VisaLineState.Unasserted; });
+
+                Assert.Equal(9600, serial.BaudRate);
+                Assert.Equal(8, serial.DataBits);
+                Assert.Equal(VisaLineState.Asserted, serial.DataTerminalReadyState);
+                Assert.Equal(VisaSerialEnd.TermChar, serial.EndIn);
+                Assert.Equal(VisaSerialEnd.None, serial.EndOut);
+                Assert.Equal(VisaLineState.Asserted, serial.RequestToSendState);
+            }
+
+            using (DirectIO instrument = new DirectIO("GPIB0::18::INSTR"))
+            {
+                AssertRefused(VisaStatus.ErrorInvalidMode, delegate { instrument.Gpib.ControlRen((VisaRenControl)9); });
+                Assert.Equal(VisaLineState.Asserted, instrument.Gpib.RenState);
+            }
+        }
+
+        private static void AssertRefused(VisaStatus status, Action set)
+        {
+            VisaException ex = Assert.Throws<VisaException>(set);
+            Assert.Equal(status, ex.ErrorCode);
         }
 
         [Fact]
