@@ -4364,67 +4364,74 @@ namespace Agilent.TMFramework.InstrumentIO
                 VerifyNotDisposed();
                 //////////////////////////////////////////////////////////////////////////
 
-                // add specified delegate
-                m_serviceRequestDelegate += value;
-
-                // as needed, install internal interface event handler for ServiceRequest event
-                if (m_serviceRequestCallback == null)
+                // to avoid race condition synchronize with removing delegate and the internal
+                // ServiceRequest callback
+                lock (m_serviceRequestDelSyncObj)
                 {
-                    // The callback is created only once; later subscribers reuse the installed
-                    // handler.
-                    m_serviceRequestCallback = new InternalServiceRequestCallback(this);
+                    // add specified delegate
+                    m_serviceRequestDelegate += value;
 
-                    // If installing fails, m_serviceRequestCallback stays set, so later
-                    // subscribers do not try to install again.
-                    try
+                    // as needed, install internal interface event handler for ServiceRequest event
+                    if (m_serviceRequestCallback == null)
                     {
-                        // The cast works because the session opened from the resource manager also
-                        // implements the event manager interface.
-                        IEventManager evtMgr = (IEventManager)m_iMessage;
-                        // Passed as the interface; the session calls back into HandleEvent.
-                        IEventHandler intfHndlr = m_serviceRequestCallback;
-                        // The same handle is needed later to uninstall this handler.
-                        int userHndl = m_serviceRequestCallback.UserHandle;
+                        // The callback is created only once; later subscribers reuse the installed
+                        // handler.
+                        m_serviceRequestCallback = new InternalServiceRequestCallback(this);
 
-                        // The handler must be installed before the event is enabled, or SRQ events
-                        // could arrive with no handler.
-                        evtMgr.InstallHandler(
-                            EventType.EVENT_SERVICE_REQ,
-                            intfHndlr,
-                            userHndl,
-                            0);
-                        // The handler mechanism delivers SRQs on the session's callback thread
-                        // rather than queuing them.
-                        evtMgr.EnableEvent(
-                            EventType.EVENT_SERVICE_REQ,
-                            EventMechanism.EVENT_HNDLR,
-                            userHndl);
-                        // The handle is logged so install and uninstall can be matched in traces.
-                        if (s_traceSwitch.TraceInfo)
+                        // If installing fails, the delegate and m_serviceRequestCallback are
+                        // cleared again, so a later subscriber installs afresh.
+                        try
                         {
-                            // Written only when info tracing is on.
-                            LogTraceInfo(string.Format("installed SRQ handler {0}", userHndl));
-                        }
-                    }
-                    catch (COMException ex)
-                    {
-                        // specified instrument does not exist or other VISA exception either
-                        // cleanup then throw exception
+                            // The cast works because the session opened from the resource manager also
+                            // implements the event manager interface.
+                            IEventManager evtMgr = (IEventManager)m_iMessage;
+                            // Passed as the interface; the session calls back into HandleEvent.
+                            IEventHandler intfHndlr = m_serviceRequestCallback;
+                            // The same handle is needed later to uninstall this handler.
+                            int userHndl = m_serviceRequestCallback.UserHandle;
 
-                        Exception convertedEx = ConvertCOMExceptionToVisaException(ex);
-                        // Comparing by reference tells whether the error was turned into a
-                        // VisaException.
-                        if (convertedEx != ex)
-                        {
-                            // A converted error is thrown as a new exception; the COMException is
-                            // kept as its inner exception.
-                            throw convertedEx;
+                            // The handler must be installed before the event is enabled, or SRQ events
+                            // could arrive with no handler.
+                            evtMgr.InstallHandler(
+                                EventType.EVENT_SERVICE_REQ,
+                                intfHndlr,
+                                userHndl,
+                                0);
+                            // The handler mechanism delivers SRQs on the session's callback thread
+                            // rather than queuing them.
+                            evtMgr.EnableEvent(
+                                EventType.EVENT_SERVICE_REQ,
+                                EventMechanism.EVENT_HNDLR,
+                                userHndl);
+                            // The handle is logged so install and uninstall can be matched in traces.
+                            if (s_traceSwitch.TraceInfo)
+                            {
+                                // Written only when info tracing is on.
+                                LogTraceInfo(string.Format("installed SRQ handler {0}", userHndl));
+                            }
                         }
-                        else
+                        catch (COMException ex)
                         {
-                            // A plain rethrow keeps the original stack when the error is not a
-                            // VISA one.
-                            throw;
+                            // specified instrument does not exist or other VISA exception either
+                            // cleanup then throw exception
+                            m_serviceRequestDelegate -= value;
+                            m_serviceRequestCallback = null;
+
+                            Exception convertedEx = ConvertCOMExceptionToVisaException(ex);
+                            // Comparing by reference tells whether the error was turned into a
+                            // VisaException.
+                            if (convertedEx != ex)
+                            {
+                                // A converted error is thrown as a new exception; the COMException is
+                                // kept as its inner exception.
+                                throw convertedEx;
+                            }
+                            else
+                            {
+                                // A plain rethrow keeps the original stack when the error is not a
+                                // VISA one.
+                                throw;
+                            }
                         }
                     }
                 }
@@ -4630,8 +4637,7 @@ namespace Agilent.TMFramework.InstrumentIO
             }
             else
             {
-                // Any other HRESULT passes through unchanged, so a caller can detect a change by
-                // comparing values.
+                // Any other HRESULT, a VISA error code among them, passes through unchanged.
                 return hresult;
             }
         }
@@ -4645,15 +4651,16 @@ namespace Agilent.TMFramework.InstrumentIO
             // first convert error code mask
             int errorCode = ConvertHResultToVisaStatusCode(ex.ErrorCode);
 
-            // if this is a VISA error then create a VisaException
-            if (errorCode != ex.ErrorCode)
+            // if this is a VISA error, remapped or already a VISA error code, then create a
+            // VisaException
+            if (errorCode != ex.ErrorCode || (errorCode & unchecked((int)0xFFFF0000)) == unchecked((int)0xBFFF0000))
             {
                 // The original COMException is kept as the inner exception.
                 return new VisaException((VisaStatus)errorCode, ex.Message, ex);
             }
             else
             {
-                // An unchanged code means the error is not treated as a VISA error.
+                // Any other code is not treated as a VISA error.
                 return ex;
             }
         }

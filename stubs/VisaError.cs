@@ -1,5 +1,6 @@
 // Stand-in for the VISA COM interop layer: the VISA status codes that the stand-in reports, and the
-// COMException that carries an error, with HRESULT 0x80040000 | (status & 0xFFF) as the layer gives it.
+// COMException that carries an error. Most errors come with HRESULT 0x80040000 | (status & 0xFFF); a
+// timeout comes with the VISA status itself.
 using System.Runtime.InteropServices;
 
 namespace Ivi.Visa.Interop
@@ -23,7 +24,7 @@ namespace Ivi.Visa.Interop
 
         internal static COMException Create(int status)
         {
-            int hresult = unchecked((int)0x80040000) | (status & 0xFFF);
+            int hresult = status == ErrorTimeout ? status : unchecked((int)0x80040000) | (status & 0xFFF);
             return new COMException(string.Format("VISA error 0x{0:X8}", status), hresult);
         }
     }
