@@ -146,7 +146,7 @@ namespace Agilent.TMFramework.InstrumentIO
                 {
                     if (vrn.ResourceType != VisaResourceType.Instr)
                     {
-                        throw new ArgumentException(SR.GetString("InstrOnlySessionSupported"), "address");
+                        throw new ArgumentException(SR.GetString(SR.InstrOnlySessionSupported), "address");
                     }
                 }
                 else
@@ -156,7 +156,7 @@ namespace Agilent.TMFramework.InstrumentIO
                     // created.
                     if (VisaResourceName.GetResourceTypeOfNonAlias(address) != VisaResourceType.Instr)
                     {
-                        throw new ArgumentException(SR.GetString("InstrOnlySessionSupported"), "address");
+                        throw new ArgumentException(SR.GetString(SR.InstrOnlySessionSupported), "address");
                     }
                 }
 
@@ -270,7 +270,7 @@ namespace Agilent.TMFramework.InstrumentIO
             // would tear down the session under the running handler.
             if (currentThread == m_serviceRequestThread)
             {
-                throw new InvalidOperationException(SR.GetString("Ex_CantCallMethodOnSrqThread"));
+                throw new InvalidOperationException(SR.GetString(SR.Ex_CantCallMethodOnSrqThread));
             }
 
             // The lock keeps Dispose from running at the same time as the SRQ callback, which
@@ -1301,10 +1301,9 @@ namespace Agilent.TMFramework.InstrumentIO
             if (size < 0)
             {
                 // Zero gets past this check; only negative sizes are refused here.
-                string Arg_MustBeGreaterThanZero = SR.GetString("Arg_MustBeGreaterThanZero");
                 // The message is looked up only on failure, so the common path does no resource
                 // lookup.
-                throw new ArgumentOutOfRangeException("size", size, Arg_MustBeGreaterThanZero);
+                throw new ArgumentOutOfRangeException("size", size, SR.GetString(SR.Arg_MustBeGreaterThanZero));
             }
 
             // The size is applied to the formatted I/O read buffer, not to the session's low-level
@@ -1355,10 +1354,9 @@ namespace Agilent.TMFramework.InstrumentIO
             if (size < 0)
             {
                 // Zero gets past this check; only negative sizes are refused here.
-                string Arg_MustBeGreaterThanZero = SR.GetString("Arg_MustBeGreaterThanZero");
                 // The message is looked up only on failure, so the common path does no resource
                 // lookup.
-                throw new ArgumentOutOfRangeException("size", size, Arg_MustBeGreaterThanZero);
+                throw new ArgumentOutOfRangeException("size", size, SR.GetString(SR.Arg_MustBeGreaterThanZero));
             }
 
             // The size is applied to the formatted I/O write buffer, not to the session's
@@ -4117,9 +4115,8 @@ namespace Agilent.TMFramework.InstrumentIO
             if (count < 0)
             {
                 // Zero gets past this check; only negative counts are refused here.
-                string Arg_MustBeGreaterThanZero = SR.GetString("Arg_MustBeGreaterThanZero");
                 // The message is looked up only on failure.
-                throw new ArgumentOutOfRangeException("count", count, Arg_MustBeGreaterThanZero);
+                throw new ArgumentOutOfRangeException("count", count, SR.GetString(SR.Arg_MustBeGreaterThanZero));
             }
 
             // Reads straight from the session, so data already in the formatted read buffer is
@@ -4245,18 +4242,16 @@ namespace Agilent.TMFramework.InstrumentIO
             if (index < 0)
             {
                 // The message is looked up only on failure.
-                string Arg_MustBeGreaterThanZero = SR.GetString("Arg_MustBeGreaterThanZero");
                 // Reports the bad index as the out-of-range argument.
-                throw new ArgumentOutOfRangeException("index", index, Arg_MustBeGreaterThanZero);
+                throw new ArgumentOutOfRangeException("index", index, SR.GetString(SR.Arg_MustBeGreaterThanZero));
             }
 
             // Zero is allowed; only negative counts are refused.
             if (count < 0)
             {
                 // The message is looked up only on failure.
-                string Arg_MustBeGreaterThanZero = SR.GetString("Arg_MustBeGreaterThanZero");
                 // Reports the bad count as the out-of-range argument.
-                throw new ArgumentOutOfRangeException("count", count, Arg_MustBeGreaterThanZero);
+                throw new ArgumentOutOfRangeException("count", count, SR.GetString(SR.Arg_MustBeGreaterThanZero));
             }
 
             // The subtraction avoids int overflow from index + count. Because index must be below
@@ -4264,7 +4259,7 @@ namespace Agilent.TMFramework.InstrumentIO
             if (index >= bytes.Length || count > bytes.Length - index)
             {
                 // The index and count do not fit the array together.
-                throw new ArgumentException(SR.GetString("Arg_InvalidIndexCountCombo"));
+                throw new ArgumentException(SR.GetString(SR.Arg_InvalidIndexCountCombo));
             }
 
             // Holds the bytes actually handed to the session.
@@ -4455,7 +4450,7 @@ namespace Agilent.TMFramework.InstrumentIO
                 if (currentThread == m_serviceRequestThread)
                 {
                     // Thrown instead of entering the locked uninstall path from the SRQ thread.
-                    throw new InvalidOperationException(SR.GetString("Ex_CantCallMethodOnSrqThread"));
+                    throw new InvalidOperationException(SR.GetString(SR.Ex_CantCallMethodOnSrqThread));
                 }
 
                 // to avoid race condition synchronize with internal ServiceRequest callback
@@ -4578,7 +4573,7 @@ namespace Agilent.TMFramework.InstrumentIO
                 Thread currentThread = Thread.CurrentThread;
                 // Includes the object's and thread's hash codes, as LogTraceInfo does.
                 string msg = string.Format(
-                    SR.GetString("ObjectDisposedException_MessageFormat"),
+                    SR.GetString(SR.ObjectDisposedException_MessageFormat),
                     GetType(),
                     GetHashCode(),
                     currentThread.GetHashCode(),

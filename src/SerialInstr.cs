@@ -1247,9 +1247,8 @@ namespace Agilent.TMFramework.InstrumentIO
                 if (size < 0)
                 {
                     // Zero gets past this check; only negative sizes are refused here.
-                    string Arg_MustBeGreaterThanZero = SR.GetString("Arg_MustBeGreaterThanZero");
                     // The message is looked up only on failure.
-                    throw new ArgumentOutOfRangeException("size", size, Arg_MustBeGreaterThanZero);
+                    throw new ArgumentOutOfRangeException("size", size, SR.GetString(SR.Arg_MustBeGreaterThanZero));
                 }
                 // This sets the session's low-level buffers, not the formatted I/O buffers that
                 // DirectIO.SetReadBufferSize sets.

@@ -45,15 +45,13 @@ namespace Agilent.TMFramework.InstrumentIO
             string t_a = a as string;
             if (t_a == null)
             {
-                string format = SR.GetString("VisaResComparerArgEx_TypeNotString", "a");
-                throw new ArgumentException(format);
+                throw new ArgumentException(SR.GetString(SR.VisaResComparerArgEx_TypeNotString, "a"));
             }
 
             string t_b = b as string;
             if (t_b == null)
             {
-                string format = SR.GetString("VisaResComparerArgEx_TypeNotString", "b");
-                throw new ArgumentException(format);
+                throw new ArgumentException(SR.GetString(SR.VisaResComparerArgEx_TypeNotString, "b"));
             }
 
             // Just in case, remove superfluous "INSTR" suffix.
