@@ -755,7 +755,7 @@ namespace Agilent.TMFramework.InstrumentIO
                 statusOK = ParseVisaResourceString(m_resourceName);
 
                 // Segment the VISA resource name into its parts
-                if (m_parent != (VisaResourceName)null)
+                if (m_parent != null)
                 {
                     string[] segs = null;
                     // When an alias was expanded the segments come from the expansion, so Segments
@@ -802,7 +802,7 @@ namespace Agilent.TMFramework.InstrumentIO
                             // stands.
                             if (resource != null && resource != string.Empty)
                             {
-                                if (m_parent != (VisaResourceName)null)
+                                if (m_parent != null)
                                 {
                                     m_parent.m_unaliasedExpandedResourceName = resource;
                                     m_parent.m_alias = visaAddr; // Remember the alias that was used
@@ -928,19 +928,19 @@ namespace Agilent.TMFramework.InstrumentIO
                 }
                 // The last "::" is used, so middle may itself hold "::", for example "5::0" in
                 // "GPIB0::5::0::INSTR".
-                int iidelim2 = temp.LastIndexOf("::");
+                int idelim2 = temp.LastIndexOf("::");
 
                 // With only one "::" the whole remainder becomes the suffix and middle is empty,
                 // for example "GPIB0::5" gives suffix "5".
-                if (iidelim2 > 0)
+                if (idelim2 > 0)
                 {
-                    suffix = temp.Substring(iidelim2 + 2);
+                    suffix = temp.Substring(idelim2 + 2);
                     if (suffix.Length == 0)
                     {
                         return false;
                     }
 
-                    middle = temp.Substring(0, iidelim2);
+                    middle = temp.Substring(0, idelim2);
                 }
                 else
                 {
@@ -1244,7 +1244,7 @@ namespace Agilent.TMFramework.InstrumentIO
                         }
                     case "INSTR":
                         {
-                            fOk = GetTpcibInstr(middle, ref thost, ref tlandev);
+                            fOk = GetTcpipInstr(middle, ref thost, ref tlandev);
                             m_parent.m_resourceType = VisaResourceType.Instr;
                             break;
                         }
@@ -1309,31 +1309,31 @@ namespace Agilent.TMFramework.InstrumentIO
                 bool fOk = false;
                 if (s.Length > 0)
                 {
-                    int iDlem = s.IndexOf("::");
+                    int iDelim = s.IndexOf("::");
                     string rhs = String.Empty;
 
-                    if (iDlem > 0)
+                    if (iDelim > 0)
                     {
-                        string lhs = s.Substring(0, iDlem);
+                        string lhs = s.Substring(0, iDelim);
 
                         try 
                         {
                             manufacturerId = ParseUsbId(lhs);
-                            rhs = s.Substring(iDlem + 2);
-                            iDlem = rhs.IndexOf("::");
+                            rhs = s.Substring(iDelim + 2);
+                            iDelim = rhs.IndexOf("::");
 
-                            if (iDlem > 0)
+                            if (iDelim > 0)
                             {
-                                lhs = rhs.Substring(0, iDlem);
+                                lhs = rhs.Substring(0, iDelim);
 
                                 try
                                 {
                                     modelCode = ParseUsbId(lhs);
-                                    rhs = rhs.Substring(iDlem + 2);
+                                    rhs = rhs.Substring(iDelim + 2);
 
                                     if (rhs.Length > 0)
                                     {
-                                        iDlem = rhs.IndexOf("::");
+                                        iDelim = rhs.IndexOf("::");
                                         // With no more "::" the rest is all serial number, and the
                                         // form then needs no INSTR ending.
                                         serial = rhs;
@@ -1341,10 +1341,10 @@ namespace Agilent.TMFramework.InstrumentIO
 
                                         //If another :: is specified look for the number
                                         //following it
-                                        if (iDlem > 0)
+                                        if (iDelim > 0)
                                         {
-                                            serial = rhs.Substring(0, iDlem);
-                                            rhs = rhs.Substring(iDlem + 2);
+                                            serial = rhs.Substring(0, iDelim);
+                                            rhs = rhs.Substring(iDelim + 2);
 
                                             // The INSTR keyword is matched ignoring case, because
                                             // the USB suffix was not upper-cased.
@@ -1355,12 +1355,12 @@ namespace Agilent.TMFramework.InstrumentIO
                                             else
                                             {
                                                 //Parse for the interface number
-                                                iDlem = rhs.IndexOf("::");
+                                                iDelim = rhs.IndexOf("::");
                                                 string intfNum = rhs;
-                                                if (iDlem > 0)
+                                                if (iDelim > 0)
                                                 {
-                                                    intfNum = rhs.Substring(0, iDlem);
-                                                    String str = rhs.Substring(iDlem + 2);
+                                                    intfNum = rhs.Substring(0, iDelim);
+                                                    String str = rhs.Substring(iDelim + 2);
                                                     // Anything other than INSTR after the interface
                                                     // number makes the parse fail.
                                                     if (String.Compare(str, "INSTR", true) != 0)
@@ -1524,8 +1524,8 @@ namespace Agilent.TMFramework.InstrumentIO
                 return fOk;
             }
 
-            // GetTpcibInstr
-            private bool GetTpcibInstr(
+            // GetTcpipInstr
+            private bool GetTcpipInstr(
                  string middle,
                  ref string hostAddr,
                  ref string lanDevName)

@@ -42,63 +42,63 @@ namespace Agilent.TMFramework.InstrumentIO
 
             // Non-null arguments that are not strings raise ArgumentException rather than being
             // compared.
-            string t_a = a as string;
-            if (t_a == null)
+            string nameA = a as string;
+            if (nameA == null)
             {
                 throw new ArgumentException(SR.GetString(SR.VisaResComparerArgEx_TypeNotString, "a"));
             }
 
-            string t_b = b as string;
-            if (t_b == null)
+            string nameB = b as string;
+            if (nameB == null)
             {
                 throw new ArgumentException(SR.GetString(SR.VisaResComparerArgEx_TypeNotString, "b"));
             }
 
             // Just in case, remove superfluous "INSTR" suffix.
-            if ((VisaResourceName.GetResourceTypeOfNonAlias(t_a) == VisaResourceType.Instr) &&
-                t_a.ToUpper().EndsWith("INSTR"))
-                t_a = t_a.Substring(0, t_a.Length - 5);
+            if ((VisaResourceName.GetResourceTypeOfNonAlias(nameA) == VisaResourceType.Instr) &&
+                nameA.ToUpper().EndsWith("INSTR"))
+                nameA = nameA.Substring(0, nameA.Length - 5);
             // The five characters "INSTR" are cut only when the name is an Instr resource, so
             // "GPIB0::2::INSTR" and "GPIB0::2::" then compare as equal.
-            if ((VisaResourceName.GetResourceTypeOfNonAlias(t_b) == VisaResourceType.Instr) &&
-                t_b.ToUpper().EndsWith("INSTR"))
-                t_b = t_b.Substring(0, t_b.Length - 5);
+            if ((VisaResourceName.GetResourceTypeOfNonAlias(nameB) == VisaResourceType.Instr) &&
+                nameB.ToUpper().EndsWith("INSTR"))
+                nameB = nameB.Substring(0, nameB.Length - 5);
 
             // Segment resource name addresses according to their separators.
-            string[] t_Segment_a = VisaResourceName.SegmentNonAliasAddress(t_a);
-            string[] t_Segment_b = VisaResourceName.SegmentNonAliasAddress(t_b);
+            string[] segmentsA = VisaResourceName.SegmentNonAliasAddress(nameA);
+            string[] segmentsB = VisaResourceName.SegmentNonAliasAddress(nameB);
 
             // A name with no address segments sorts before any other name; two such names are equal.
-            if (t_Segment_a.Length == 0)
-                return (t_Segment_b.Length == 0) ? 0 : -1;
-            if (t_Segment_b.Length == 0)
+            if (segmentsA.Length == 0)
+                return (segmentsB.Length == 0) ? 0 : -1;
+            if (segmentsB.Length == 0)
                 return 1;
 
             // Compare the resource name address segments.
             // If the name segments are both numeric, then compare them as integers.
             // Otherwise, compare them ignoring case.
-            for (int i = 0; i < t_Segment_a.Length; i++)
+            for (int i = 0; i < segmentsA.Length; i++)
             {
                 // a still has segments left but b has run out, so when all earlier segments
                 // matched the longer name sorts after.
-                if (i >= t_Segment_b.Length)
+                if (i >= segmentsB.Length)
                     return 1;
 
                 int result;
                 // Both segments are all digits, so they are compared by value: "2" comes before
                 // "10" even though text order puts "10" first.
-                if (IsNumber(t_Segment_a[i]) && IsNumber(t_Segment_b[i]))
+                if (IsNumber(segmentsA[i]) && IsNumber(segmentsB[i]))
                 {
-                    int t_a_int, t_b_int;
+                    int numberA, numberB;
                     // If int.Parse throws, for example on a digit run too long for int, the
                     // exception is swallowed and the segments fall through to the case-insensitive
                     // text comparison below.
                     try
                     {
-                        t_a_int = int.Parse(t_Segment_a[i]);
-                        t_b_int = int.Parse(t_Segment_b[i]);
+                        numberA = int.Parse(segmentsA[i]);
+                        numberB = int.Parse(segmentsB[i]);
 
-                        result = t_a_int.CompareTo(t_b_int);
+                        result = numberA.CompareTo(numberB);
                         if (result != 0)
                             return result;
                     }
@@ -109,13 +109,13 @@ namespace Agilent.TMFramework.InstrumentIO
 
                 // Numeric segments that compare equal as numbers also reach this line. So "02" and
                 // "2" still differ here, with "02" sorting first.
-                result = string.Compare(t_Segment_a[i], t_Segment_b[i], true);
+                result = string.Compare(segmentsA[i], segmentsB[i], true);
                 if (result != 0)
                     return result;
             }
 
             // Every segment of a matched, and b still has more, so the shorter name a sorts first.
-            if (t_Segment_b.Length > t_Segment_a.Length)
+            if (segmentsB.Length > segmentsA.Length)
                 return -1;
 
             return 0;
