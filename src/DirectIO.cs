@@ -2434,9 +2434,8 @@ namespace Agilent.TMFramework.InstrumentIO
                 // be written before this call.
                 string header = string.Empty;
                 // The array is passed boxed as an object, as the interop call expects.
-                object oData = data;
                 // The formatter adds the '#' length prefix; the caller passes only the data.
-                m_iFormattedIO.WriteIEEEBlock(header, oData, false);
+                m_iFormattedIO.WriteIEEEBlock(header, data, false);
 
                 // Without this flush the block stays in the write buffer until FlushWrite is
                 // called.
@@ -2495,9 +2494,8 @@ namespace Agilent.TMFramework.InstrumentIO
                 string header = string.Empty;
                 // The array is passed boxed; its element type sets the width of each item in the
                 // block.
-                object oData = data;
                 // Byte order follows InstrumentByteOrder because each item is wider than one byte.
-                m_iFormattedIO.WriteIEEEBlock(header, oData, false);
+                m_iFormattedIO.WriteIEEEBlock(header, data, false);
 
                 // Without this flush the block stays in the write buffer until FlushWrite is
                 // called.
@@ -2556,9 +2554,8 @@ namespace Agilent.TMFramework.InstrumentIO
                 string header = string.Empty;
                 // The array is passed boxed; its element type sets the width of each item in the
                 // block.
-                object oData = data;
                 // Byte order follows InstrumentByteOrder for these 4-byte items.
-                m_iFormattedIO.WriteIEEEBlock(header, oData, false);
+                m_iFormattedIO.WriteIEEEBlock(header, data, false);
 
                 // Without this flush the block stays in the write buffer until FlushWrite is
                 // called.
@@ -2617,9 +2614,8 @@ namespace Agilent.TMFramework.InstrumentIO
                 string header = string.Empty;
                 // The array is passed boxed; its element type sets the width of each item in the
                 // block.
-                object oData = data;
                 // Byte order follows InstrumentByteOrder for these 4-byte items.
-                m_iFormattedIO.WriteIEEEBlock(header, oData, false);
+                m_iFormattedIO.WriteIEEEBlock(header, data, false);
 
                 // Without this flush the block stays in the write buffer until FlushWrite is
                 // called.
@@ -2678,9 +2674,8 @@ namespace Agilent.TMFramework.InstrumentIO
                 string header = string.Empty;
                 // The array is passed boxed; its element type sets the width of each item in the
                 // block.
-                object oData = data;
                 // Byte order follows InstrumentByteOrder for these 8-byte items.
-                m_iFormattedIO.WriteIEEEBlock(header, oData, false);
+                m_iFormattedIO.WriteIEEEBlock(header, data, false);
 
                 // Without this flush the block stays in the write buffer until FlushWrite is
                 // called.
@@ -2743,9 +2738,8 @@ namespace Agilent.TMFramework.InstrumentIO
                 // With an empty header, only the block is sent.
                 string header = string.Empty;
                 // The block length follows the encoded byte count, which equals the string length.
-                object oData = bytes;
                 // Sent as bytes, so byte order does not apply.
-                m_iFormattedIO.WriteIEEEBlock(header, oData, false);
+                m_iFormattedIO.WriteIEEEBlock(header, bytes, false);
 
                 // Without this flush the block stays in the write buffer until FlushWrite is
                 // called.

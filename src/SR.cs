@@ -63,7 +63,7 @@ namespace Agilent.TMFramework.InstrumentIO {
         public static String GetString(CultureInfo culture, String name) 
         {
             SR loader = GetLoader();
-            // GetLoader never returns null in the shown code, so this is only a guard; callers
+            // GetLoader never returns null, so this is only a guard; callers
             // still must handle a null string because the resource may be missing.
             if (loader == null) 
             {
